@@ -1,0 +1,25 @@
+namespace Welririx.Billing
+{
+    #region Using Directives
+
+    using System;
+    using System.Web;
+    using System.Web.UI;
+    using System.Web.UI.HtmlControls;
+    using Welririx.UI.Web;
+    using Welririx.UI.Web.Controls;
+    using Welririx.Core.UI.Web;
+
+    #endregion
+
+    public class DirectoriesTree : UserControl
+    {
+        #region Methods
+
+        protected void Page_Load(object sender, System.EventArgs e)
+        {
+        }
+
+        #endregion
+    }
+}
