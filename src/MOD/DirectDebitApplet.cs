@@ -500,6 +500,37 @@ namespace Welririx.Billing
 
 
         /// <summary>
+        /// Event handler for the Load button of Exceptions tab; lists the direct debit accounts of the selected account status.
+        /// </summary>
+        /// <returns></returns>
+        public Result OnClickLoadExceptions()
+        {
+            //Initialize the result
+            Result result = Result.Success;
+
+            IDirectDebitSetup l_ddSetup = (IDirectDebitSetup)CompList.GetByID(m_DIRECTDEBITSETUP);
+            if (l_ddSetup != null)
+            {//load the accounts of the selected status and bind them to the grid
+                DataSet l_dsAccounts = null;
+                result += l_ddSetup.LoadExceptionAccounts(
+                    Converter.CastToString(GetControlValueContaining(m_ACCOUNTSTATUSDropDownBox)), ref l_dsAccounts);
+
+                if (result.IsSuccess)
+                {
+                    result += BindExceptionAccountsGrid(m_EXCEPTIONACCOUNTSGrid, l_dsAccounts);
+                }//end of if block
+            }//end of if block
+            else
+            {
+                result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error,
+                    ServerApplication.Strings.LoadLocalString(@"ManageDirectDebitApplet_OnClickAccountNullComponent"));
+            }//end of else block
+
+            return result;
+        }//end of method OnClickLoadExceptions
+
+
+        /// <summary>
         /// Event handler for buttons of Account Setup tab of DirectDebitSetup.
         /// </summary>
         /// <param name="keys">An array of data source keys.</param>
@@ -2308,6 +2339,7 @@ namespace Welririx.Billing
 
                         l_dr.BeginEdit();
                         //update the existing record
+                        l_dr["gcBillTypeDirectDebitSetupKey"] = p_objBillTypeDirectDebitSetup.BillTypeDirectDebitSetupKey;
                         l_dr["gcBillingFamily"] = p_objBillTypeDirectDebitSetup.BillType.BillingFamily;
                         l_dr["gcMaxAmount"] = p_objBillTypeDirectDebitSetup.MaximumAmount;
                         l_dr["gcExtractAmountCriteria"] = p_objBillTypeDirectDebitSetup.ExtractAmountCriteria;
