@@ -189,6 +189,24 @@ namespace Welririx.Billing.Tests
         }
 
         [Fact]
+        public void ModifyBillType_ClearInThePopupPutsBackTheSetupsRulesAndSavesThemAsDefault()
+        {
+            TestDatabase.AddBillType(10, "Water", BillingFamily.bfUtilityBilling, DateTime.Today.AddYears(-1));
+            SaveSetup(500, "BillDue");
+            Open("click Bill Type Setup", "select trBillTypeTree 1,10", "call OnClickModifyBillType", "click lblOverrideLink",
+                "set ebMaxDebitAmount 75");
+
+            Type("click btnClear");
+            IBillTypeDirectDebitSetup l_btDDSetup = (IBillTypeDirectDebitSetup)m_Gateway.Top.CompList.GetByID("BillTypeDirectDebitSetup");
+            Assert.Equal(500m, l_btDDSetup.MaximumAmount);
+            Assert.Equal("BillDue", l_btDDSetup.ExtractAmountCriteria);
+            Assert.Empty(Control<GroupArea>("uccBillTypeControls").Controls[0].Controls);
+
+            Type("click btnSave");
+            Assert.Equal("Y", TestDatabase.Execute("SELECT UseDDSetupDefault FROM BillTypeDirectDebitSetup WHERE BillType = 10"));
+        }
+
+        [Fact]
         public void Clear_PutsTheDefaultsBackAndTheNextSaveUpdatesTheSameSetup()
         {
             int l_iKey = SaveSetup(500, "BillDue");

@@ -2,7 +2,6 @@
 namespace Welririx.Core
 {
     using System;
-    using System.Collections.Generic;
     using System.Globalization;
     using System.IO;
     using System.Linq;
@@ -114,8 +113,6 @@ namespace Welririx.Core
     /// <summary>The signed-in user. This one has purchased no licence.</summary>
     public class User
     {
-        public string Name { get; set; } = "user";
-
         public bool HasPurchasedServerLicense(string p_sLicense)
         {
             return false;

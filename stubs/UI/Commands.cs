@@ -159,8 +159,7 @@ namespace Welririx.UI.Web
         public enum MessageBoxType
         {
             Information,
-            Warning,
-            Error
+            Warning
         }
 
         public CmdShowMessageBox(string p_sMessage, MessageBoxType p_eType)

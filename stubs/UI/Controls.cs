@@ -212,7 +212,6 @@ namespace Welririx.UI.Web.Controls
     public enum TreeCheckedState
     {
         Unchecked,
-        Checked,
         PartialCheck,
         CheckUnchangeable
     }
@@ -299,7 +298,6 @@ namespace Welririx.UI.Web.Controls
 
     public class GridColumn : System.Web.UI.Control
     {
-        public string HeaderText { get; set; }
     }
 
     /// <summary>The data of a grid.</summary>

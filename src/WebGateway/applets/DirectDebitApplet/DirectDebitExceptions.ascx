@@ -9,9 +9,9 @@
     </wx:DropDownBox>
     <wx:Button id="btnLoadExceptions" runat="server" Text="Load" Handler="OnClickLoadExceptions" />
     <wx:Grid id="gdExceptions" runat="server">
-        <wx:GridColumn id="ACCTNO" runat="server" HeaderText="Account" />
-        <wx:GridColumn id="ACCTSTAT" runat="server" HeaderText="Account status" />
-        <wx:GridColumn id="BLNGSTAT" runat="server" HeaderText="Billing status" />
-        <wx:GridColumn id="DIRECTDEBITCYCLENUMBER" runat="server" HeaderText="Cycle" />
+        <wx:GridColumn id="ACCTNO" runat="server" />
+        <wx:GridColumn id="ACCTSTAT" runat="server" />
+        <wx:GridColumn id="BLNGSTAT" runat="server" />
+        <wx:GridColumn id="DIRECTDEBITCYCLENUMBER" runat="server" />
     </wx:Grid>
 </wx:GroupArea>
