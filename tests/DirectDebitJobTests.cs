@@ -80,6 +80,7 @@ namespace Welririx.Billing.Tests
                 Control<TabPane>("tpDirectDebit").Controls.OfType<Tab>().Select(l_tab => l_tab.Text));
             Assert.Equal(l_iKey, Setup.DirectDebitSetupKey);
             Assert.Equal(500m, Setup.MaximumAmount);
+            Assert.Equal(new[] { "error: No handler " }, Type("call"));
         }
 
         [Fact]
@@ -107,6 +108,9 @@ namespace Welririx.Billing.Tests
             Assert.Equal("500", Control<EditBox>("ebMaxDebitAmount").Text);
             Assert.True(Control<RadioButton>("rbBillDueAmount").Checked);
             Assert.False(Control<RadioButton>("rbPrincipleDueAmount").Checked);
+
+            Assert.Contains("error: Invalid value for ebMaxDebitAmount", Type("set ebMaxDebitAmount 99999999999999999999999999999").Single());
+            Assert.Equal(500m, Setup.MaximumAmount);
         }
 
         [Fact]
@@ -129,6 +133,7 @@ namespace Welririx.Billing.Tests
             Open("click Account Setup");
             Assert.True(Control<CheckBox>("chkPrenote").Checked);
             Assert.True(Control<EditBox>("ebDaysForPrenote").Enabled && Control<EditBox>("ebDaysForPrenote").Required);
+            Assert.Contains("Please fill in the required fields: ebDaysForPrenote", string.Join("\n", Type("click btnSave")));
 
             Type("set ebDaysForPrenote 3", "click chkPrenote");
 
@@ -204,6 +209,34 @@ namespace Welririx.Billing.Tests
 
             Type("click btnSave");
             Assert.Equal("Y", TestDatabase.Execute("SELECT UseDDSetupDefault FROM BillTypeDirectDebitSetup WHERE BillType = 10"));
+        }
+
+        [Fact]
+        public void Save_CarriesTheSetupsRulesToTheBillTypesOnTheDefaultAndAddsTheTickedOnes()
+        {
+            TestDatabase.AddBillType(10, "Water", BillingFamily.bfUtilityBilling, DateTime.Today.AddYears(-1));
+            TestDatabase.AddBillType(11, "Sewer", BillingFamily.bfUtilityBilling, DateTime.Today.AddYears(-1));
+            TestDatabase.AddBillType(12, "Refuse", BillingFamily.bfUtilityBilling, DateTime.Today.AddYears(-1));
+            SaveSetup(500, "BillDue");
+            BillTypeDirectDebitSetup l_saved = new BillTypeDirectDebitSetup { MaximumAmount = 500, ExtractAmountCriteria = "BillDue", UseDDSetupDefault = true };
+            l_saved.BillType.BillTypeKey = 10;
+            l_saved.Add();
+
+            Open("click Bill Type Setup", "check trBillTypeTree 1,11", "check trBillTypeTree 1,12", "check trBillTypeTree 1,12",
+                "uncheck trBillTypeTree 1,12", "click Amount Setup", "set ebMaxDebitAmount 600", "click btnSave");
+
+            Assert.Equal("10|600|Y,11|600|Y", TestDatabase.Execute("SELECT group_concat(BillType || '|' || MaximumAmount || '|' || UseDDSetupDefault) " +
+                "FROM (SELECT * FROM BillTypeDirectDebitSetup ORDER BY BillType)"));
+        }
+
+        [Fact]
+        public void Save_KeepsTheSavedCriteriaWhenAmountSetupIsNotOpened()
+        {
+            SaveSetup(500, "BillDue");
+
+            Open("click btnSave");
+
+            Assert.Equal("BillDue", TestDatabase.Execute("SELECT ExtractAmountCriteria FROM DirectDebitSetup"));
         }
 
         [Fact]

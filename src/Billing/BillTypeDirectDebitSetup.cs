@@ -234,8 +234,8 @@ namespace Welririx.Billing
         }
 
         /// <summary>
-        /// Saves the applet's gc… table: per row, ticked with key &lt;= 1 → add, ticked with key &gt; 1 → update,
-        /// not ticked with key &gt; 1 → delete.
+        /// Saves the applet's gc… table: per row, ticked with key &lt;= 1 → add, ticked with key &gt; 1 → update unless on the
+        /// default (the save has just given those the setup's rules, which the table may hold from before), not ticked with key &gt; 1 → delete.
         /// </summary>
         public Result ManageBillTypeDirectDebitSetup(DataTable p_dtBillTypeDirectDebitSetup)
         {
@@ -255,11 +255,15 @@ namespace Welririx.Billing
                     l_btDDSetup.UseDDSetupDefault = BillingData.ToBoolean(l_dr["gcDefault"]);
 
                     bool l_bChecked = BillingData.ToBoolean(l_dr["gcCheckedStatus"]);
-                    if (l_bChecked)
+                    if (l_bChecked && l_btDDSetup.BillTypeDirectDebitSetupKey <= 1)
                     {
-                        result += l_btDDSetup.BillTypeDirectDebitSetupKey > 1 ? l_btDDSetup.Update() : l_btDDSetup.Add();
+                        result += l_btDDSetup.Add();
                     }
-                    else if (l_btDDSetup.BillTypeDirectDebitSetupKey > 1)
+                    else if (l_bChecked && !l_btDDSetup.UseDDSetupDefault)
+                    {
+                        result += l_btDDSetup.Update();
+                    }
+                    else if (!l_bChecked && l_btDDSetup.BillTypeDirectDebitSetupKey > 1)
                     {
                         result += l_btDDSetup.Delete();
                     }

@@ -2143,7 +2143,7 @@ namespace Welririx.Billing
                             {
                                 l_btDDTable.Rows.Add(1, l_iBillTypeKey, l_iBillingFamilyId, l_ddSetup.MaximumAmount,
                                     l_ddSetup.ExtractAmountCriteria, l_ddSetup.RefreshExtractAmount, l_ddSetup.CombineAmount,
-                                    true, p_eShowOption.ToString(), false);
+                                    true, p_eShowOption.ToString(), true);
                             }//end of if block
                         }//end of if block
                     }//end of if block
@@ -2301,7 +2301,7 @@ namespace Welririx.Billing
             {
                 p_objDirectDebitSetup.ExtractAmountCriteria = "BillDue";
             }//end of if block
-            else
+            else if (l_oPrincipleAmountStatus != null || p_objDirectDebitSetup.ExtractAmountCriteria != "BillDue")
             {
                 p_objDirectDebitSetup.ExtractAmountCriteria = "Principal";
             }//end of else block

@@ -283,7 +283,8 @@ namespace Welririx.UI.Web.Controls
         /// <summary>Checks or unchecks a node as the user does; with CascadeChecks its shown children follow.</summary>
         public void Check(string p_sNodeId, bool p_bChecked)
         {
-            (p_bChecked ? SelectionState.UncheckedNodeIds : SelectionState.CheckedNodeIds).Remove(p_sNodeId);
+            SelectionState.UncheckedNodeIds.Remove(p_sNodeId);
+            SelectionState.CheckedNodeIds.Remove(p_sNodeId);
             (p_bChecked ? SelectionState.CheckedNodeIds : SelectionState.UncheckedNodeIds).Add(p_sNodeId);
             TreeNodeWeb l_node = Root.Find(p_sNodeId);
             if (CascadeChecks && l_node != null)

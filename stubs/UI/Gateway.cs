@@ -310,7 +310,8 @@ namespace Welririx.Core.UI.Web
                     }
                     break;
                 case "call":
-                    result += Raise(l_top, l_words[1], l_words[1], l_words.Skip(2).SelectMany(l_w => l_w.Split(' ')).Cast<object>().ToArray());
+                    string l_sHandler = l_words.ElementAtOrDefault(1) ?? "";
+                    result += Raise(l_top, l_sHandler, l_sHandler, l_words.Skip(2).SelectMany(l_w => l_w.Split(' ')).Cast<object>().ToArray());
                     break;
                 case "choose":
                     DialogApplet l_dialog = l_top as DialogApplet;

@@ -16,6 +16,7 @@ namespace Welririx.UI.Web
     using System.Reflection;
     using System.Web.UI;
     using Welririx.Core;
+    using Welririx.Core.Business;
     using Welririx.Core.UI.Web;
     using Welririx.Data.Utilities;
     using Welririx.UI.Web.Controls;
@@ -221,7 +222,7 @@ namespace Welririx.UI.Web
                 {
                     l_property.SetValue(l_component, ToPropertyType(l_value, l_property.PropertyType));
                 }
-                catch (FormatException ex)
+                catch (Exception ex) when (ex is FormatException || ex is OverflowException)
                 {
                     result += new Result(this, 0, ResultSeverity.Error, "Invalid value for " + p_Control.ID, ex);
                 }
@@ -229,7 +230,7 @@ namespace Welririx.UI.Web
             return result;
         }
 
-        /// <summary>Shows the bound components' values in their controls.</summary>
+        /// <summary>Shows the bound components' values in their controls; an edit box shows an unset number as empty.</summary>
         internal Result ShowComponentValues()
         {
             Result result = Result.Success;
@@ -239,7 +240,8 @@ namespace Welririx.UI.Web
                 PropertyInfo l_property = BoundProperty(l_control, out l_component);
                 if (l_property != null)
                 {
-                    l_control.Value = Converter.CastToString(l_property.GetValue(l_component));
+                    object l_value = l_property.GetValue(l_component);
+                    l_control.Value = l_control is EditBox && Equals(l_value, NullDefault.IntDefault) ? NullDefault.StringDefault : Converter.CastToString(l_value);
                 }
             }
             return result;
