@@ -255,15 +255,18 @@ namespace Welririx.Billing
                     l_btDDSetup.UseDDSetupDefault = BillingData.ToBoolean(l_dr["gcDefault"]);
 
                     bool l_bChecked = BillingData.ToBoolean(l_dr["gcCheckedStatus"]);
-                    if (l_bChecked && l_btDDSetup.BillTypeDirectDebitSetupKey <= 1)
+                    if (l_bChecked)
                     {
-                        result += l_btDDSetup.Add();
+                        if (l_btDDSetup.BillTypeDirectDebitSetupKey <= 1)
+                        {
+                            result += l_btDDSetup.Add();
+                        }
+                        else if (!l_btDDSetup.UseDDSetupDefault)
+                        {
+                            result += l_btDDSetup.Update();
+                        }
                     }
-                    else if (l_bChecked && !l_btDDSetup.UseDDSetupDefault)
-                    {
-                        result += l_btDDSetup.Update();
-                    }
-                    else if (!l_bChecked && l_btDDSetup.BillTypeDirectDebitSetupKey > 1)
+                    else if (l_btDDSetup.BillTypeDirectDebitSetupKey > 1)
                     {
                         result += l_btDDSetup.Delete();
                     }
