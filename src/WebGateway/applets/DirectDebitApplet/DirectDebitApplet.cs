@@ -338,7 +338,7 @@ namespace Welririx.Billing
                         }//end of if block
                         else
                         {
-                            result += new Result(this, (long)ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error, 
+                            result += new Result(this, ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error, 
                                 ServerApplication.Strings.LoadLocalString(@"ManageDirectDebitApplet_OnClickDirectDebitSetupDropDownNotFound"));
                         }//end of else block
 
@@ -359,7 +359,7 @@ namespace Welririx.Billing
                             }//end of if block
                             else
                             {
-                                result += new Result(this, (long)ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error,
+                                result += new Result(this, ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error,
                                     ServerApplication.Strings.LoadLocalString(@"ManageDirectDebitApplet_OnClickDirectDebitSetupDropDownNotFound"));
                             }//end of else block
                         }//end of if block
@@ -381,7 +381,7 @@ namespace Welririx.Billing
                             }//end of if block
                             else
                             {
-                                result += new Result(this, (long)ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error,
+                                result += new Result(this, ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error,
                                     ServerApplication.Strings.LoadLocalString(@"ManageDirectDebitApplet_OnClickDirectDebitSetupDropDownNotFound"));
                             }//end of else block
                         }//end of if block
@@ -403,7 +403,7 @@ namespace Welririx.Billing
                             }//end of if block
                             else
                             {
-                                result += new Result(this, (long)ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error,
+                                result += new Result(this, ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error,
                                     ServerApplication.Strings.LoadLocalString(@"ManageDirectDebitApplet_OnClickDirectDebitSetupDropDownNotFound"));
                             }//end of else block
                         }//end of if block
@@ -425,7 +425,7 @@ namespace Welririx.Billing
                             }//end of if block
                             else
                             {
-                                result += new Result(this, (long)ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error,
+                                result += new Result(this, ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error,
                                     ServerApplication.Strings.LoadLocalString(@"ManageDirectDebitApplet_OnClickDirectDebitSetupDropDownNotFound"));
                             }//end of else block
                         }//end of if block
@@ -433,7 +433,7 @@ namespace Welririx.Billing
                 }//end of if block
                 else
                 {
-                    result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error,
+                    result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error,
                         ServerApplication.Strings.LoadLocalString(@"ManageDirectDebitApplet_OnClickDirectDebitSetupNullComponent"));
                 }//end of else block
 
@@ -471,7 +471,7 @@ namespace Welririx.Billing
             }//end of if block
             else
             {
-                result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error,
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error,
                     ServerApplication.Strings.LoadLocalString(@"ManageDirectDebitApplet_HideShowCyclesNullComponent"));
             }//end of else block
 
@@ -522,7 +522,7 @@ namespace Welririx.Billing
             }//end of if block
             else
             {
-                result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error,
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error,
                     ServerApplication.Strings.LoadLocalString(@"ManageDirectDebitApplet_OnClickAccountNullComponent"));
             }//end of else block
 
@@ -575,7 +575,7 @@ namespace Welririx.Billing
                 }//end of if block
                 else
                 {
-                    result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error,
+                    result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error,
                         ServerApplication.Strings.LoadLocalString(@"ManageDirectDebitApplet_OnClickAccountNullComponent"));
                 }//end of else block
             }//end of if block
@@ -620,13 +620,13 @@ namespace Welririx.Billing
                     }//end of if block
                     else
                     {
-                        result += new Result(this, (long)ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Warning,
+                        result += new Result(this, ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Warning,
                             ServerApplication.Strings.LoadLocalString(@"ManageDirectDebitApplet_OnClickAmountUnabletoFindCheckBox"));
                     }//end of else block
                 }//end of if block
                 else
                 {
-                    result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error,
+                    result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error,
                         ServerApplication.Strings.LoadLocalString(@"ManageDirectDebitApplet_OnClickAccountNullComponent"));
                 }//end of else block
             }//end of if block
@@ -680,7 +680,7 @@ namespace Welririx.Billing
                 }//end of if block
                 else
                 {
-                    result += new Result(this, (long)ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error, 
+                    result += new Result(this, ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error, 
                         ServerApplication.Strings.LoadLocalString(@"ManageDirectDebitApplet_OnClickBillTypeUnabletoFindTreeControl"));
                 }//end of else block
             }//end of if block
@@ -726,7 +726,7 @@ namespace Welririx.Billing
             }//end of if block
             else
             {
-                result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error,
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error,
                     ServerApplication.Strings.LoadLocalString(@"ManageDirectDebitApplet_DefaultClearRuleNullComponent"));
             }//end of else block
             return result;
@@ -759,7 +759,7 @@ namespace Welririx.Billing
             }//end of if block
             else
             {
-                result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, 
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, 
                     ServerApplication.Strings.LoadLocalString(@"ManageDirectDebitApplet_EnableDisableEditBoxNullComponent"));
             }//end of else block
 
@@ -931,7 +931,7 @@ namespace Welririx.Billing
                 }//end of if dirdebitsetup is not null block
                 else
                 {
-                    result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error,
+                    result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error,
                         ServerApplication.Strings.LoadLocalString(@"ManageDirectDebitApplet_OnSaveDirectDebitSetupUnabletoCreateObj"));
                 }//end of else block
             }//end of if block
@@ -1027,13 +1027,13 @@ namespace Welririx.Billing
                             }//end of if block
                             else
                             {
-                                result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, 
+                                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, 
                                     ServerApplication.Strings.LoadLocalString(@"ManageDirectDebitApplet_OnClickModifyBillTypeNullComponent"));
                             }//end of else block
                         }//end of try block
                         catch (Exception ex)
                         {
-                            result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, ex.Message);
+                            result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, ex.Message);
                         }//end of catch block
                     }//end of if block
                 }//end of if block.
@@ -1131,7 +1131,7 @@ namespace Welririx.Billing
                 }//end of if block
                 else
                 {
-                    result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, 
+                    result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, 
                         ServerApplication.Strings.LoadLocalString(@"ManageDirectDebitApplet_OnClickShowExpiredBillTypeNullTreeStateObj"));
                 }//end of else block
                 
@@ -1174,7 +1174,7 @@ namespace Welririx.Billing
                     }//end of if block
                     else
                     {
-                        result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, 
+                        result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, 
                             ServerApplication.Strings.LoadLocalString(@"ManageDirectDebitApplet_OnClickShowExpiredBillTypeNullTreeStateObj"));
                     }//end of else block
                     
@@ -1222,7 +1222,7 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error,
+                    result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error,
                         ServerApplication.Strings.LoadLocalString(@"ManageDirectDebitApplet_OnClickShowFutureBillTypeNullTreeStateObj"));
                 }//end of else block
                 //remove all the children and add the nodes with the new data
@@ -1256,7 +1256,7 @@ namespace Welririx.Billing
                     }
                     else
                     {
-                        result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, 
+                        result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, 
                             ServerApplication.Strings.LoadLocalString(@"ManageDirectDebitApplet_OnClickShowFutureBillTypeNullTreeStateObj"));
                     }//end of else block
 
@@ -1302,7 +1302,7 @@ namespace Welririx.Billing
             }//end of if block
             else
             {
-                result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, 
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, 
                     "NULL DirectDebitSetup component found in OnClickACHFormatFile().");
             }//end of else block
 
@@ -1349,7 +1349,7 @@ namespace Welririx.Billing
             }//end of if block
             else
             {
-                result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error,
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error,
                     "NULL DirectDebitSetup component found in OnClickOutputDirectory().");
             }//end of else block
 
@@ -1403,14 +1403,14 @@ namespace Welririx.Billing
                         }//end of try block
                         catch (Exception ex)
                         {
-                            result += new Result(this, (long)ResultCodesApplet.FAILEDAdd, ResultSeverity.Error, 
+                            result += new Result(this, ResultCodesApplet.FAILEDAdd, ResultSeverity.Error, 
                                 ServerApplication.Strings.LoadLocalString(@"ManageDirectDebitApplet_ErrorAddingValue"), ex);
                         }//end of catch block
                     }//end of for block
                 }//end of if block
                 else
                 {
-                    result += new Result(this, (long)ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error, 
+                    result += new Result(this, ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error, 
                         ServerApplication.Strings.LoadLocalString(@"ManageDirectDebitApplet_BindDropDownsDropDownNotFound"));
                 }//end of else block
             }//end of for block
@@ -1436,7 +1436,7 @@ namespace Welririx.Billing
             }//end of if block
             else
             {
-                result += new Result(this, (long)ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error, 
+                result += new Result(this, ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error, 
                     ServerApplication.Strings.LoadLocalString(@"ManageDirectDebitApplet_BindGridGridControlNotFound"));
             }//end of else block
             return result;
@@ -1492,13 +1492,13 @@ namespace Welririx.Billing
                 }//end of if block
                 else
                 {
-                    result += new Result(this, (long)ResultCodesApplet.FAILEDLoad, ResultSeverity.Error, 
+                    result += new Result(this, ResultCodesApplet.FAILEDLoad, ResultSeverity.Error, 
                         @"Could not load Direct Debit Collection component in GetDirectDebitSetupKey().");
                 }//end of else block
             }//end of if block
             else
             {
-                result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, 
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, 
                     @"Could not create Direct Debit Collection component in GetDirectDebitSetupKey().");
             }//end of else block
 
@@ -1522,7 +1522,7 @@ namespace Welririx.Billing
             for (int i = 1; i <= m_MaxCycles; i++)
             {
                 result += SetDropDownAttributes(GetDecoratedName(String.Concat(m_CycleCommonName, Converter.CastToString(i))), 
-                    ((i <= p_iDirectDebitNumberOfCycles) ? true : false));
+                    i <= p_iDirectDebitNumberOfCycles);
             }//end of for block
 
             //check whether or not we need to hide or show zero cycle message
@@ -1570,19 +1570,19 @@ namespace Welririx.Billing
                         {
                             if (result.IsNoDataFound)
                             {
-                                result += new Result(this, (long)ResultCodesApplet.NODATAFound, 
+                                result += new Result(this, ResultCodesApplet.NODATAFound, 
                                     ResultSeverity.Error, @"Could not find Direct Debit record in RenderDirectDebitSetup().");
                             }//end of if block
                         }//end of if block
                         else
                         {
-                            result += new Result(this, (long)ResultCodesApplet.FAILEDLoad, ResultSeverity.Error,
+                            result += new Result(this, ResultCodesApplet.FAILEDLoad, ResultSeverity.Error,
                                 ServerApplication.Strings.LoadLocalString(@"ManageDirectDebitApplet_RenderDirectDebitSetupLoadFail"));
                         }//end of else block
                     }//end of if block
                     else
                     {
-                        result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error,
+                        result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error,
                             ServerApplication.Strings.LoadLocalString(@"ManageDirectDebitApplet_RenderDirectDebitSetupNullComponent"));
                     }//end of else block
                 }//end of if block
@@ -1676,7 +1676,7 @@ namespace Welririx.Billing
                         }//end of if block
                         else
                         {
-                            result += new Result(this, (long)ResultCodesApplet.FAILEDOperation, ResultSeverity.Error,
+                            result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error,
                                 ServerApplication.Strings.LoadLocalString(@"ManageDirectDebitApplet_AddBillTypeContextMenuUnabletoCreateMenu"));
                         }//end of else block
                     }//end of if block
@@ -1701,7 +1701,7 @@ namespace Welririx.Billing
             }//end of if block
             else
             {
-                result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error,
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error,
                     ServerApplication.Strings.LoadLocalString(@"ManageDirectDebitApplet_AddBillTypeNodeUnabletoCreateNewNode"));
             }//end of else block
 
@@ -1810,7 +1810,7 @@ namespace Welririx.Billing
             }//end of if block
             else
             {
-                result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, 
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, 
                     ServerApplication.Strings.LoadLocalString(@"ManageDirectDebitApplet_RenderBillTypeFamilyNodeUnabletoCreateCollection"));
             }//end of else block
 
@@ -1870,12 +1870,12 @@ namespace Welririx.Billing
                 }//end of try block
                 catch (Exception ex)
                 {
-                    result += new Result(this, (long)ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, ex.Message);
+                    result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, ex.Message);
                 }//end of catch block
             }//end of if block
             else
             {
-                result += new Result(this, (long)ResultCodesApplet.FAILEDLoad, ResultSeverity.Error,
+                result += new Result(this, ResultCodesApplet.FAILEDLoad, ResultSeverity.Error,
                     ServerApplication.Strings.LoadLocalString("ManageDirectDebitApplet_GetBillTypeFamilyStatusFailtoLoadCollection"));
             }//end of else block
 
@@ -1946,7 +1946,7 @@ namespace Welririx.Billing
             }//end of if block
             else
             {
-                result += new Result(this, (long)ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error, 
+                result += new Result(this, ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error, 
                     ServerApplication.Strings.LoadLocalString("ManageDirectDebitApplet_GetFormControlValueUnabletogetControl", p_strControlName));
             }//end of else block
 
@@ -1989,7 +1989,7 @@ namespace Welririx.Billing
             }//end of try block
             catch (Exception ex)
             {
-                result += new Result(this, (long)ResultCodesApplet.FAILEDOperation, ResultSeverity.Error,
+                result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error,
                     ServerApplication.Strings.LoadLocalString("ManageDirectDebitApplet_CreateBillTypeDirectDebitSetupSchemaUnabletoCreateSchema"), ex);
             }//end of catch block
 
@@ -2064,13 +2064,13 @@ namespace Welririx.Billing
                     }//end of try block
                     catch (Exception ex)
                     {
-                        result += new Result(this, (long)ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, ex.Message);
+                        result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, ex.Message);
                     }//end of catch block
                 }//end of if block
             }//end of if block
             else
             {
-                result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error,
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error,
                     ServerApplication.Strings.LoadLocalString(@"ManageDirectDebitApplet_BuildBillTypeDirectDebitSetupTableUnabletoCreateCollection"));
             }//end of else block
 
@@ -2157,7 +2157,7 @@ namespace Welririx.Billing
             }//end of try block
             catch(Exception ex)
             {
-                result += new Result(this, (long)ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, ex.Message);
+                result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, ex.Message);
             }//end of catch block
 
             return result;
@@ -2204,7 +2204,7 @@ namespace Welririx.Billing
                         }//end of if block
                         else
                         {
-                            result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, ServerApplication.Strings.LoadLocalString(@"ManageDirectDebitApplet_SaveBillTypeDirectDebitSetupUnabletoCreateObj"));
+                            result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, ServerApplication.Strings.LoadLocalString(@"ManageDirectDebitApplet_SaveBillTypeDirectDebitSetupUnabletoCreateObj"));
                         }//end of else block
                     }//end of if block
                 }//end of if block
@@ -2236,7 +2236,7 @@ namespace Welririx.Billing
             }//end of if block
             else
             {
-                result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, 
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, 
                     ServerApplication.Strings.LoadLocalString(@"ManageDirectDebitApplet_GetSelectedNodeldNullTreeStateObj"));
             }//end of else block
 
@@ -2372,7 +2372,7 @@ namespace Welririx.Billing
             }//end of try block
             catch (Exception ex)
             {
-                result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, ex.Message);
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, ex.Message);
             }//end of catch block
             return result;
         }//end of method ManageBillTypeDirectDebitSetupDataTable
@@ -2466,7 +2466,7 @@ namespace Welririx.Billing
             }//end of try block
             catch (Exception ex)
             {
-                result += new Result(this, (long)ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, ex.Message);
+                result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, ex.Message);
             }//end of catch block
             return result;
         }//end of method RenderChildrenForBillingFamily
@@ -2513,13 +2513,13 @@ namespace Welririx.Billing
                 }//end of if block
                 else
                 {
-                    result += new Result(this, (long)ResultCodesApplet.FAILEDLoad, ResultSeverity.Error,
+                    result += new Result(this, ResultCodesApplet.FAILEDLoad, ResultSeverity.Error,
                         ServerApplication.Strings.LoadLocalString(@"ManageDirectDebitApplet_ReRenderChildrenForBillingFamilyFailtoLoadCollection"));
                 }//end of else block
             }//end of if block
             else
             {
-                result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error,
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error,
                     ServerApplication.Strings.LoadLocalString(@"ManageDirectDebitApplet_ReRenderChildrenForBillingFamilyUnabletoCreateCollection"));
             }//end of else block
 

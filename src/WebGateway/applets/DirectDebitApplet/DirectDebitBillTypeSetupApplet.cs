@@ -162,7 +162,7 @@ namespace Welririx.Billing
                 {
                     result += new Result(
                         this,
-                        (long)ResultCodesApplet.NULLComponent,
+                        ResultCodesApplet.NULLComponent,
                         ResultSeverity.Error,
                         ServerApplication.Strings.LoadLocalString(
                         "InitViewNullComponent", this));
@@ -216,7 +216,7 @@ namespace Welririx.Billing
                 {
                     result += new Result(
                         this,
-                        (long)ResultCodesApplet.NULLComponent,
+                        ResultCodesApplet.NULLComponent,
                         ResultSeverity.Error,
                         ServerApplication.Strings.LoadLocalString(
                         "OnSaveBillTypeDirectDebitSetupNullComponent", this));
@@ -226,7 +226,7 @@ namespace Welririx.Billing
             {
                 result += new Result(
                     this,
-                    (long)ResultCodesApplet.NULLComponent,
+                    ResultCodesApplet.NULLComponent,
                     ResultSeverity.Error,
                     ServerApplication.Strings.LoadLocalString(
                     "OnSaveBillTypeDirectDebitSetupNullComponent", this));
@@ -287,7 +287,7 @@ namespace Welririx.Billing
                         {
                             result += new Result(
                                 this,
-                                (long)ResultCodesApplet.NULLComponent,
+                                ResultCodesApplet.NULLComponent,
                                 ResultSeverity.Error,
                                 "Could not find Direct Debit record in RenderDirectDebitSetup().");
                         }
@@ -296,7 +296,7 @@ namespace Welririx.Billing
                     {
                         result += new Result(
                             this,
-                            (long)ResultCodesApplet.FAILEDLoad,
+                            ResultCodesApplet.FAILEDLoad,
                             ResultSeverity.Error,
                             ServerApplication.Strings.LoadLocalString(
                             "ManageDirectDebitApplet_RenderDirectDebitSetupLoadFail"));
@@ -306,7 +306,7 @@ namespace Welririx.Billing
                 {
                     result += new Result(
                         this,
-                        (long)ResultCodesApplet.NULLComponent,
+                        ResultCodesApplet.NULLComponent,
                         ResultSeverity.Error,
                         ServerApplication.Strings.LoadLocalString(
                         "ManageDirectDebitApplet_RenderDirectDebitSetupNullComponent"));
@@ -339,7 +339,7 @@ namespace Welririx.Billing
                 {
                     result += new Result(
                         this,
-                        (long)ResultCodesApplet.FAILEDLoad,
+                        ResultCodesApplet.FAILEDLoad,
                         ResultSeverity.Error,
                         "Could not load Direct Debit Collection component in GetDirectDebitSetupKey().");
                 }
@@ -348,7 +348,7 @@ namespace Welririx.Billing
             {
                 result += new Result(
                     this,
-                    (long)ResultCodesApplet.NULLComponent,
+                    ResultCodesApplet.NULLComponent,
                     ResultSeverity.Error,
                     "Could not create Direct Debit Collection component in GetDirectDebitSetupKey().");
             }
@@ -433,7 +433,7 @@ namespace Welririx.Billing
                 {
                     result += new Result(
                         this,
-                        (long)ResultCodesApplet.FAILEDLoad,
+                        ResultCodesApplet.FAILEDLoad,
                         ResultSeverity.Error,
                         ServerApplication.Strings.LoadLocalString(
                         "DirectDebitBillTypeSetupApplet_RenderBillTypeDirectDebitSetupLoadFail"));
@@ -443,7 +443,7 @@ namespace Welririx.Billing
             {
                 result += new Result(
                     this,
-                    (long)ResultCodesApplet.NULLComponent,
+                    ResultCodesApplet.NULLComponent,
                     ResultSeverity.Error,
                     ServerApplication.Strings.LoadLocalString(
                     "DirectDebitBillTypeSetupApplet_RenderBillTypeDirectDebitSetupNullComponent"));
