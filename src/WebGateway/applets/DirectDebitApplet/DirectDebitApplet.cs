@@ -40,7 +40,7 @@ namespace Welririx.Billing
         /// <summary>
         /// A moniker that is used to represent a Bill type Direct Debit Setup collection component in Direct Debit Setup.
         /// </summary>
-        private const string m_BILLTYPEDIRECDEBITSETUPSMoniker = "Welririx.Billing.BillTypeDirectDebitSetupCollection";
+        private const string m_BILLTYPEDIRECTDEBITSETUPSMoniker = "Welririx.Billing.BillTypeDirectDebitSetupCollection";
 
         /// <summary>
         /// A moniker that is used to represent a Bill types setup collection component for DirectDebitSetup applet.
@@ -55,7 +55,7 @@ namespace Welririx.Billing
         /// <summary>
         /// A moniker that is used to represent a DirectoryFileSearch applet component in ManageDirectDebitApplet.
         /// </summary>
-        private const string m_ACHFIleDirectoryAppletMoniker = "Welririx.Core.DataInput.DirectoryFileSearchApplet";
+        private const string m_ACHFileDirectoryAppletMoniker = "Welririx.Core.DataInput.DirectoryFileSearchApplet";
 
         /// <summary>
         /// The moniker for the output folder popup applet that will be used to construct an instance of Folder Path applet.
@@ -891,7 +891,7 @@ namespace Welririx.Billing
                                     {
                                         IBillTypeDirectDebitSetupCollection l_BillTypeDirectDebitSetups =
                                             (IBillTypeDirectDebitSetupCollection)ServerApplication.NewComponent(
-                                            m_BILLTYPEDIRECDEBITSETUPSMoniker, CurrentUser);
+                                            m_BILLTYPEDIRECTDEBITSETUPSMoniker, CurrentUser);
 
                                         DBOperativeCollection l_operatives = new DBOperativeCollection();
                                         l_operatives.Add(new IDOperativeByCommonID(@"Billing", 
@@ -1228,7 +1228,7 @@ namespace Welririx.Billing
                 //remove all the children and add the nodes with the new data
                 if (result.IsSuccess)
                 {   //reset the treenode
-                    result += Page.AddCommand(new CmdResetNode(GetDecoratedName(m_BILLTYPETree), "Root"));
+                    result += Page.AddCommand(new CmdResetNode(GetDecoratedName(m_BILLTYPETree), m_ROOT));
                     result += RenderBillTypeFamilyNode(enumSHOW_MODE.FUTURE_Only);
                     //uncheck other check box
                     result += SetControlValueContaining(m_SHOWEXPIRECheckBox, false);
@@ -1263,7 +1263,7 @@ namespace Welririx.Billing
                     //remove all the children and add the nodes with the new data
                     if (result.IsSuccess)
                     {//reset the treenode
-                        result += Page.AddCommand(new CmdResetNode(GetDecoratedName(m_BILLTYPETree), "Root"));
+                        result += Page.AddCommand(new CmdResetNode(GetDecoratedName(m_BILLTYPETree), m_ROOT));
                         result += RenderBillTypeFamilyNode(enumSHOW_MODE.Current_Only);
 
                         //set the show option to current_only
@@ -1297,7 +1297,7 @@ namespace Welririx.Billing
                     l_sInitFilePath = Path.GetDirectoryName(l_sInitFilePath);
                 }//end of else block
 
-                result += CallChildApplet(m_ACHFIleDirectoryAppletMoniker, 
+                result += CallChildApplet(m_ACHFileDirectoryAppletMoniker, 
                     new EventDelegate(OnCloseACHFormatFilePopup), l_sInitFilePath, true, "ABSOLUTEPATH");
             }//end of if block
             else
@@ -1729,7 +1729,7 @@ namespace Welririx.Billing
                     BillingFamily l_eBillingFamily = (BillingFamily)System.Enum.Parse(typeof(BillingFamily), l_sName);
 
                     //get the equivalent integer-string value to be used as a node ID
-                    string l_sBFamiliyValue = Converter.CastToString((int)l_eBillingFamily);
+                    string l_sBFamilyValue = Converter.CastToString((int)l_eBillingFamily);
 
                     //initialize parameters used in getting the billing family status
                     bool l_bFullyCheckStatus = NullDefault.BoolDefault;
@@ -1745,7 +1745,7 @@ namespace Welririx.Billing
                             case BillingFamily.bfCDR:
                                 if (CurrentUser.HasPurchasedServerLicense("CDR"))
                                 {
-                                    result += AddBillTypeNode(l_sBFamiliyValue, l_sName, NullDefault.StringDefault,
+                                    result += AddBillTypeNode(l_sBFamilyValue, l_sName, NullDefault.StringDefault,
                                         NullDefault.StringDefault, "none", l_objBillTypes.Count, l_bFullyCheckStatus,
                                         l_bPartialCheckStatus, p_eShowOption);
 
@@ -1759,7 +1759,7 @@ namespace Welririx.Billing
                             case BillingFamily.bfSundry:
                                 if (CurrentUser.HasPurchasedServerLicense("Sundry"))
                                 {
-                                    result += AddBillTypeNode(l_sBFamiliyValue, l_sName, NullDefault.StringDefault,
+                                    result += AddBillTypeNode(l_sBFamilyValue, l_sName, NullDefault.StringDefault,
                                         NullDefault.StringDefault, "none", l_objBillTypes.Count, l_bFullyCheckStatus,
                                         l_bPartialCheckStatus, p_eShowOption);
 
@@ -1773,7 +1773,7 @@ namespace Welririx.Billing
                             case BillingFamily.bfTax:
                                 if (CurrentUser.HasPurchasedServerLicense("Tax"))
                                 {
-                                    result += AddBillTypeNode(l_sBFamiliyValue, l_sName, NullDefault.StringDefault,
+                                    result += AddBillTypeNode(l_sBFamilyValue, l_sName, NullDefault.StringDefault,
                                                 NullDefault.StringDefault, "none", l_objBillTypes.Count, l_bFullyCheckStatus,
                                                 l_bPartialCheckStatus, p_eShowOption);
 
@@ -1787,7 +1787,7 @@ namespace Welririx.Billing
                             case BillingFamily.bfUtilityBilling:
                                 if (CurrentUser.HasPurchasedServerLicense("Utility Billing"))
                                 {
-                                    result += AddBillTypeNode(l_sBFamiliyValue, "Billing", NullDefault.StringDefault,
+                                    result += AddBillTypeNode(l_sBFamilyValue, "Billing", NullDefault.StringDefault,
                                                 NullDefault.StringDefault, "none", l_objBillTypes.Count, l_bFullyCheckStatus,
                                                 l_bPartialCheckStatus, p_eShowOption);
 
@@ -1894,27 +1894,27 @@ namespace Welririx.Billing
             Result result = Result.Success;
 
             //Initialize local variables
-            bool l_bControlValue = false;
-            bool l_bControlValue2 = false;
+            bool l_bShowExpired = false;
+            bool l_bShowFuture = false;
 
-            result += GetFormControlValue(m_SHOWEXPIRECheckBox, ref l_bControlValue);
+            result += GetFormControlValue(m_SHOWEXPIRECheckBox, ref l_bShowExpired);
             if (result.IsSuccess)
             {
-                result += GetFormControlValue(m_SHOWFUTURECheckBox, ref l_bControlValue2);
+                result += GetFormControlValue(m_SHOWFUTURECheckBox, ref l_bShowFuture);
             }
 
             //initialize the out variable based on the present value 
-            if (l_bControlValue == false && l_bControlValue2 == false)
+            if (l_bShowExpired == false && l_bShowFuture == false)
             {//user wants to see current records
                 p_eShowOption = enumSHOW_MODE.Current_Only;
             }//end of if block
-            else if (l_bControlValue == true && l_bControlValue2 == false)
+            else if (l_bShowExpired == true && l_bShowFuture == false)
             {//user wants to see expired only
                 p_eShowOption = enumSHOW_MODE.Expired_Only;
             }//end of else block
-            else if (l_bControlValue == false)
+            else if (l_bShowExpired == false)
             {//user wants to see future billtype
-                if (l_bControlValue2 == true)
+                if (l_bShowFuture == true)
                 {
                     p_eShowOption = enumSHOW_MODE.FUTURE_Only;
                 }
@@ -2009,7 +2009,7 @@ namespace Welririx.Billing
 
             //create a BillTypeDirectDebitSetupCollection
             IBillTypeDirectDebitSetupCollection l_BTDirectDebitCollection =
-                (IBillTypeDirectDebitSetupCollection)NewComponent(m_BILLTYPEDIRECDEBITSETUPSMoniker, CurrentUser);
+                (IBillTypeDirectDebitSetupCollection)NewComponent(m_BILLTYPEDIRECTDEBITSETUPSMoniker, CurrentUser);
 
             if (l_BTDirectDebitCollection != null)
             {//datatable that is used to hold a copy of the BillTypeDirectDebitSetupCollection
@@ -2095,22 +2095,22 @@ namespace Welririx.Billing
             try
             {//synchronize checked state which represents 'uncheck' node
                 enumSHOW_MODE l_eTempShowOption;
-                string l_sDirectDebitKey, l_sBillingFamily;
+                string l_sBillTypeKey, l_sBillingFamily;
 
                 foreach (System.Data.DataRow l_dr in l_btDDTable.Rows)
                 {//converte the datarow's datatype
                     l_eTempShowOption = (enumSHOW_MODE)System.Enum.Parse(typeof(enumSHOW_MODE),
                         Converter.CastToString(l_dr["gcShowOptionMode"]));
-                    l_sDirectDebitKey = Converter.CastToString(l_dr["gcBillTypeKey"]);
+                    l_sBillTypeKey = Converter.CastToString(l_dr["gcBillTypeKey"]);
                     l_sBillingFamily = Converter.CastToString(l_dr["gcBillingFamily"]);
 
-                    if (!p_trBillTypeTree.UncheckedNodeIds.Contains(l_sBillingFamily + ","+l_sDirectDebitKey) && 
+                    if (!p_trBillTypeTree.UncheckedNodeIds.Contains(l_sBillingFamily + ","+l_sBillTypeKey) && 
                         p_eShowOption == l_eTempShowOption)
                     {
                         l_dr["gcCheckedStatus"] = true;
                     }//end of if block
 
-                    if (p_trBillTypeTree.UncheckedNodeIds.Contains(l_sBillingFamily + "," + l_sDirectDebitKey) && 
+                    if (p_trBillTypeTree.UncheckedNodeIds.Contains(l_sBillingFamily + "," + l_sBillTypeKey) && 
                         p_eShowOption == l_eTempShowOption)
                     {
                         l_dr["gcCheckedStatus"] = false;
@@ -2196,7 +2196,7 @@ namespace Welririx.Billing
                     {//finally pass the datatable to appropriate BillTypeDirectDebitSetupCollection component to process
                         //all the rest
                         IBillTypeDirectDebitSetupCollection l_btDDCollection = (IBillTypeDirectDebitSetupCollection)NewComponent(
-                            m_BILLTYPEDIRECDEBITSETUPSMoniker, CurrentUser);
+                            m_BILLTYPEDIRECTDEBITSETUPSMoniker, CurrentUser);
 
                         if (l_btDDCollection != null)
                         {

@@ -92,12 +92,12 @@ namespace Welririx.Billing
                 }
 
                 // Create the component for direct debit setup
-                IDirectDebitSetup DirectDebitSetup =
+                IDirectDebitSetup objDirectDebitSetup =
                     NewComponent("Welririx.Billing.DirectDebitSetup", this.CurrentUser) as IDirectDebitSetup;
-                if (DirectDebitSetup != null)
+                if (objDirectDebitSetup != null)
                 {
                     // Add to the list of components.
-                    this.CompList.Add(DirectDebitSetup, m_DIRECTDEBITSETUP);
+                    this.CompList.Add(objDirectDebitSetup, m_DIRECTDEBITSETUP);
                 }
             }
             return result;
@@ -265,7 +265,7 @@ namespace Welririx.Billing
             return result;
         }
 
-        #region RenderBillTypeDirectDebitSetup
+        #region RenderDirectDebitSetup
 
         private Result RenderDirectDebitSetup()
         {
@@ -369,7 +369,7 @@ namespace Welririx.Billing
             return result;
         }
 
-        #endregion RenderBillTypeDirectDebitSetup
+        #endregion RenderDirectDebitSetup
 
         #region RenderBillTypeDirectDebitSetup
 
