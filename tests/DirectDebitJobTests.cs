@@ -212,6 +212,17 @@ namespace Welririx.Billing.Tests
         }
 
         [Fact]
+        public void ModifyBillType_PopupWithoutItsSetupComponentReportsTheError()
+        {
+            TestDatabase.AddBillType(10, "Water", BillingFamily.bfUtilityBilling, DateTime.Today.AddYears(-1));
+            Open("click Bill Type Setup", "select trBillTypeTree 1,10", "call OnClickModifyBillType");
+            DirectDebitBillTypeSetupApplet l_popup = (DirectDebitBillTypeSetupApplet)m_Gateway.Top;
+            l_popup.CompList.Add(null, "BillTypeDirectDebitSetup");
+
+            Assert.False(l_popup.InitView(new BillTypeDirectDebitSetup(), new DirectDebitSetup()).IsSuccess);
+        }
+
+        [Fact]
         public void Save_CarriesTheSetupsRulesToTheBillTypesOnTheDefaultAndAddsTheTickedOnes()
         {
             TestDatabase.AddBillType(10, "Water", BillingFamily.bfUtilityBilling, DateTime.Today.AddYears(-1));

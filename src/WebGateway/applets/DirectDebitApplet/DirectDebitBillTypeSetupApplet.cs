@@ -167,9 +167,12 @@ namespace Welririx.Billing
                         ServerApplication.Strings.LoadLocalString(
                         "InitViewNullComponent", this));
                 }
-                result += OpenModalWindow(PageUrl, m_WIDTH, m_HEIGHT,
-                    ServerApplication.Strings.LoadLocalString(m_BILLTYPEDIRECTDEBITSETUP, this) +
-                    "( " + objBillTypeDirectDebitSetup.BillType.BillType + " )");
+                if (objBillTypeDirectDebitSetup != null)
+                {
+                    result += OpenModalWindow(PageUrl, m_WIDTH, m_HEIGHT,
+                        ServerApplication.Strings.LoadLocalString(m_BILLTYPEDIRECTDEBITSETUP, this) +
+                        "( " + objBillTypeDirectDebitSetup.BillType.BillType + " )");
+                }
             }
             return result;
         }
