@@ -157,6 +157,9 @@ namespace Welririx.Billing
                     {
                         result += objBillTypeDirectDebitSetup.CopyFrom(p_objBillTypeDirectDebitSetup);
                     }
+                    result += OpenModalWindow(PageUrl, m_WIDTH, m_HEIGHT,
+                        ServerApplication.Strings.LoadLocalString(m_BILLTYPEDIRECTDEBITSETUP, this) +
+                        "( " + objBillTypeDirectDebitSetup.BillType.BillType + " )");
                 }
                 else
                 {
@@ -166,12 +169,6 @@ namespace Welririx.Billing
                         ResultSeverity.Error,
                         ServerApplication.Strings.LoadLocalString(
                         "InitViewNullComponent", this));
-                }
-                if (objBillTypeDirectDebitSetup != null)
-                {
-                    result += OpenModalWindow(PageUrl, m_WIDTH, m_HEIGHT,
-                        ServerApplication.Strings.LoadLocalString(m_BILLTYPEDIRECTDEBITSETUP, this) +
-                        "( " + objBillTypeDirectDebitSetup.BillType.BillType + " )");
                 }
             }
             return result;
